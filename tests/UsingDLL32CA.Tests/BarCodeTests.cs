@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace UsingDLL32CA.Tests
+{
+    public class BarCodeTests
+    {
+        private const string TwoTscLabels = "[{\"LabelWidth\":\"60\",\"LabelHeight\":\"40\",\"BarCodeType\":\"128\",\"BarCodeHeight\":50,\"BarCodeWidth\":2,\"BarCodeSet\":1,"
+            + "\"PrintContent\":\"<f2><b>品名</f2>⊙  {BarCode}⊙单价\",\"BarCode\":\"6901234567892\"},"
+            + "{\"LabelWidth\":\"60\",\"LabelHeight\":\"40\",\"BarCodeType\":\"128\",\"BarCodeHeight\":50,\"BarCodeWidth\":2,\"BarCodeSet\":1,\"PrintCount\":2,"
+            + "\"RotationAngle\":\"90\",\"PrintContent\":\"{BarCode}⊙<f1>X\",\"BarCode\":\"6901234567892\"}]";
+
+        [Fact]
+        public void PrinBarCode_ToTsc_SendsEachLabelToTheNamedPrinter()
+        {
+            var run = new ProgramRun();
+
+            Assert.Equal(new[] { "True", "" }, run.Run("PrinBarCode", Uri.EscapeDataString(TwoTscLabels), "TSC TTP-244", "TSC"));
+            Assert.Equal(new[]
+            {
+                "setup 60,40,3,10,0,3,0", "clearbuffer", "sendcommand DIRECTION 0",
+                "windowsfont 10,10,25,0,2,0,宋体,品名",
+                "barcode 30,40,128,50,1,0,2,1,6901234567892",
+                "windowsfont 10,100,15,0,0,0,宋体,单价",
+                "printlabel 1,1",
+                "setup 60,40,3,10,0,3,0", "clearbuffer", "sendcommand DIRECTION 0",
+                "barcode 10,310,128,50,1,270,2,1,6901234567892",
+                "windowsfont 70,320,20,90,0,0,宋体,X",
+                "printlabel 1,2",
+            }, File.ReadAllLines(run.PathOf("TSC TTP-244.prn")));
+        }
+
+        [Fact]
+        public void PrinBarCode_ToTsc_WithNoPrinterChosen_IsRefused()
+        {
+            var run = new ProgramRun();
+
+            Assert.Equal(new[] { "False", "请选择条码打印机！" }, run.Run("PrinBarCode", Uri.EscapeDataString(TwoTscLabels), "★", "TSC"));
+            Assert.Empty(Directory.GetFiles(run.Dir));
+        }
+
+        [Fact]
+        public void PrinBarCode_WithAnEmptyList_IsRefused()
+        {
+            Assert.Equal(new[] { "False", "打印数据不能为空！" }, new ProgramRun().Run("PrinBarCode", "%5B%5D", "TSC TTP-244", "TSC"));
+        }
+    }
+}
