@@ -45,5 +45,28 @@ namespace UsingDLL32CA.Tests
         {
             Assert.Equal(new[] { "False", "打印数据不能为空！" }, new ProgramRun().Run("PrinBarCode", "%5B%5D", "TSC TTP-244", "TSC"));
         }
+
+        [Fact]
+        public void PrinBarCode_ToPplb_SendsEachLabelToTheUsbPrinter()
+        {
+            var run = new ProgramRun();
+            string labels = "[{\"LabelWidth\":\"50\",\"LabelHeight\":\"30\",\"BarCodeType\":\"EAN13\",\"BarCodeHeight\":50,\"BarCodeWidth\":2,\"PrintCount\":2,"
+                + "\"PrintContent\":\"<f3>品名⊙ {BarCode}\",\"BarCode\":\"6901234567892\"},"
+                + "{\"LabelWidth\":\"50\",\"LabelHeight\":\"30\",\"BarCodeType\":\"128\",\"BarCodeHeight\":50,\"BarCodeWidth\":2,"
+                + "\"RotationAngle\":\"90\",\"PrintContent\":\"<b>X⊙{BarCode}\",\"BarCode\":\"6901234567892\"}]";
+
+            Assert.Equal(new[] { "True", "" }, run.Run("PrinBarCode", Uri.EscapeDataString(labels), "Argox", "PPLB(立象)"));
+            Assert.Equal(new[]
+            {
+                "B_Set_DebugDialog 0", "B_Select_Option 2", "B_Set_Darkness 10", "B_Del_Pcx *", "B_Set_Labwidth 400",
+                "B_Prn_Text_TrueType_W 1,1,30,30,黑体,1,400,0,0,0,0_AB1,品名",
+                "B_Prn_Barcode 11,36,0,E30,2,3,50,B,6901234567892",
+                "B_Print_Out 2",
+                "B_Set_DebugDialog 0", "B_Select_Option 2", "B_Set_Darkness 10", "B_Del_Pcx *", "B_Set_Labwidth 400",
+                "B_Prn_Text_TrueType_W 395,1,15,15,黑体,2,700,0,0,0,1_AB395,X",
+                "B_Prn_Barcode 375,1,1,1,2,3,50,B,6901234567892",
+                "B_Print_Out 1",
+            }, File.ReadAllLines(run.PathOf("Winpplb.prn")));
+        }
     }
 }
