@@ -2,7 +2,6 @@
  * The numbers received on the card's lines are in the file SWind.cid in the current directory,
  * one line for each channel. Only the functions the program calls are here. */
 #include <stdio.h>
-#include <stdlib.h>
 #include <string.h>
 
 #define CID_FILE "SWind.cid"
@@ -13,10 +12,11 @@ int SW_SetType(int DeviceType) { return 0; }
 
 int SW_Free(void) { return 0; }
 
-/* .NET frees the returned text after copying it, so it comes from malloc. */
+/* As in the driver, the returned text is in the card's own buffer: the caller copies it and does not free it. */
 char *SW_GetStrCID(int nIndex)
 {
-    char line[256] = "";
+    static char line[256];
+    line[0] = '\0';
     FILE *f = fopen(CID_FILE, "r");
     if (f != NULL) {
         for (int i = 0; i <= nIndex; i++)
@@ -27,5 +27,5 @@ char *SW_GetStrCID(int nIndex)
         fclose(f);
     }
     line[strcspn(line, "\r\n")] = '\0';
-    return strdup(line);
+    return line;
 }

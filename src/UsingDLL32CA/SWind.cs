@@ -2,6 +2,7 @@ using System;
 
 
 using System.Runtime.InteropServices;
+using System.Text;
 
 namespace UsingDLL32CA
 {
@@ -68,13 +69,13 @@ namespace UsingDLL32CA
         /// Return Type: char* 可返回IntPtr
         ///nIndex: int
         [DllImport("SWind.dll")]
-        public static extern string SW_GetStrCID(int nIndex);
+        public static extern IntPtr SW_GetStrCID(int nIndex);
 
         /// Return Type: int
         ///nIndex: int
         ///lpBuf: char*
         [DllImport("SWind.dll")]
-        public static extern int SW_ReceiveCID(int nIndex, string lpBuf);
+        public static extern int SW_ReceiveCID(int nIndex, StringBuilder lpBuf);
 
         /// Return Type: int
         ///nIndex: index of the device
@@ -95,7 +96,7 @@ namespace UsingDLL32CA
                     SW_Init();//初始化语音卡 
                     SW_SetType(1);//选择语音卡型号 SW_CTI2
 
-                    m_cnum = SW_GetStrCID(0);//读取来电显示
+                    m_cnum = Marshal.PtrToStringAnsi(SW_GetStrCID(0));//读取来电显示
 
                     SW_Free();
                     Console.WriteLine(m_cnum);
