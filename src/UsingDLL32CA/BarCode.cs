@@ -638,7 +638,7 @@ namespace UsingDLL32CA
         /// <param name="p_Index"></param>
         private static void PrintPPLB(ModelBarCodeConfig p_ModelBarCodeConfig, int p_Index)
         {
-            int ret, nPort, nCount = 0;
+            int ret = -1, nPort, nCount = 0;
             byte[] arrBuf = new byte[128];
             Encoding v_Encoding = Encoding.ASCII;
 
@@ -656,6 +656,7 @@ namespace UsingDLL32CA
                 arrByteSerialNo = new byte[nlen1];
                 arrByteDeviceName = new byte[nlen2];
 
+                arrBuf = new byte[nCount];
                 B_EnumUSB(arrBuf);
                 B_GetUSBDeviceInfo(1, arrByteSerialNo, out nlen1, arrByteDeviceName, out nlen2);
                 // Create port
@@ -668,6 +669,9 @@ namespace UsingDLL32CA
                 else
                     ret = B_CreateUSBPort(1);
             }
+
+            if (ret != 0)
+                throw new Exception("条码打印机连接失败！");
 
             // Set to no dialog 
             B_Set_DebugDialog(0);

@@ -68,5 +68,14 @@ namespace UsingDLL32CA.Tests
                 "B_Print_Out 1",
             }, File.ReadAllLines(run.PathOf("Winpplb.prn")));
         }
+
+        [Fact]
+        public void PrinBarCode_ToPplb_WhenThePrinterCannotBeOpened_IsRefused()
+        {
+            var run = new ProgramRun();
+            Directory.CreateDirectory(run.PathOf("Winpplb.prn"));
+
+            Assert.Equal(new[] { "False", "条码打印机连接失败！" }, run.Run("PrinBarCode", Uri.EscapeDataString(TwoTscLabels), "Argox", "PPLB(立象)"));
+        }
     }
 }
