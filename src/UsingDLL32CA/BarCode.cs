@@ -639,7 +639,7 @@ namespace UsingDLL32CA
         private static void PrintPPLB(ModelBarCodeConfig p_ModelBarCodeConfig, int p_Index)
         {
             int ret = -1, nPort, nCount = 0;
-            byte[] arrBuf = new byte[128];
+            byte[] arrBuf;
             Encoding v_Encoding = Encoding.ASCII;
 
             IntPtr versionPtr = B_Get_DLL_Version(0);  // check dll
