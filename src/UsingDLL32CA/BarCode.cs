@@ -460,9 +460,9 @@ namespace UsingDLL32CA
 
             int v_RowMargin = _Model.RowMargin;
 
-            int v_FontBLine = Convert.ToInt32(_Model.FontBLine);
+            int v_FontBLine = _Model.FontBLine;
 
-            int v_BarCodeHeight = Convert.ToInt32(_Model.BarCodeHeight);
+            int v_BarCodeHeight = _Model.BarCodeHeight;
 
             string v_PrintText = String.Empty;
 
@@ -497,7 +497,7 @@ namespace UsingDLL32CA
                 }
                 else
                 {
-                    int v_FontWeight = Convert.ToInt32(_Model.FontWeight);
+                    int v_FontWeight = _Model.FontWeight;
                     int v_FontSize = _Model.FontSize;
 
                     v_PrintText = v_Text;
@@ -704,7 +704,7 @@ namespace UsingDLL32CA
 
             string v_CodeType = p_ModelBarCodeConfig.BarCodeType == "EAN13" ? "E30" : "1";
 
-            int v_FontBLine = Convert.ToInt32(p_ModelBarCodeConfig.FontBLine);
+            int v_FontBLine = p_ModelBarCodeConfig.FontBLine;
 
             int v_RowMargin = p_ModelBarCodeConfig.RowMargin;
 

@@ -221,7 +221,7 @@ namespace UsingDLL32CA
             if (i == 0)
             {
                 rf_load_key_hex(icdev, 1, 0, System.Text.Encoding.UTF8.GetBytes("ffffffffffff"));
-                rf_authentication(icdev, 1, 0).ToString();
+                rf_authentication(icdev, 1, 0);
                 i = rf_read(icdev, 0, _bt0);
 
                 _Result = true;
@@ -372,7 +372,7 @@ namespace UsingDLL32CA
             short result;
 
             byte[] pbuf = new byte[256];
-            result = srd_4442(icdev, (short)32, (short)223, pbuf);
+            result = srd_4442(icdev, 32, 223, pbuf);
             if (result != 0)
             {
                 _Msg = "读数据错误！";
@@ -402,7 +402,7 @@ namespace UsingDLL32CA
             byte[] content = System.Text.Encoding.Default.GetBytes(p_Content);
             byte[] pk = new byte[223];
             Array.Copy(content, pk, Math.Min(content.Length, pk.Length));
-            result = swr_4442(icdev, (short)32, (short)223, pk);
+            result = swr_4442(icdev, 32, 223, pk);
             if (result != 0)
             {
                 _Msg = "写数据错误！";
