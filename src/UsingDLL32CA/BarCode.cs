@@ -708,9 +708,9 @@ namespace UsingDLL32CA
 
             int v_RowMargin = p_ModelBarCodeConfig.RowMargin;
 
-            int v_FontHeight = 400;
+            int v_FontWeight = 400;
 
-            int v_FontWeight = 0;
+            int v_FontItalic = 0;
 
             string v_PrintText = String.Empty;
 
@@ -742,34 +742,34 @@ namespace UsingDLL32CA
                 }
                 else
                 {
-                    int v_FontSizeLevelOne = p_ModelBarCodeConfig.FontSize;
-                    int v_FontSizeLevelTwo = p_ModelBarCodeConfig.FontSize;
+                    int v_FontHeight = p_ModelBarCodeConfig.FontSize;
+                    int v_FontWidth = p_ModelBarCodeConfig.FontSize;
 
                     switch (p_ModelBarCodeConfig.FontWeight)
                     {
                         case 0:
-                            v_FontHeight = 400;
-                            v_FontWeight = 0;
+                            v_FontWeight = 400;
+                            v_FontItalic = 0;
 
                             break;
                         case 1:
-                            v_FontHeight = 400;
-                            v_FontWeight = 1;
+                            v_FontWeight = 400;
+                            v_FontItalic = 1;
 
                             break;
                         case 2:
-                            v_FontHeight = 700;
-                            v_FontWeight = 0;
+                            v_FontWeight = 700;
+                            v_FontItalic = 0;
 
                             break;
                         case 3:
-                            v_FontHeight = 700;
-                            v_FontWeight = 1;
+                            v_FontWeight = 700;
+                            v_FontItalic = 1;
 
                             break;
                         default:
-                            v_FontHeight = 400;
-                            v_FontWeight = 0;
+                            v_FontWeight = 400;
+                            v_FontItalic = 0;
 
                             break;
                     }
@@ -784,48 +784,48 @@ namespace UsingDLL32CA
                         switch (v_Match.Value)
                         {
                             case "<f1>":
-                                v_FontSizeLevelOne += 5;
-                                v_FontSizeLevelTwo += 5;
+                                v_FontHeight += 5;
+                                v_FontWidth += 5;
 
                                 v_PrintText = v_PrintText.Replace(v_Match.Value, "");
 
                                 break;
 
                             case "<f2>":
-                                v_FontSizeLevelOne += 10;
-                                v_FontSizeLevelTwo += 10;
+                                v_FontHeight += 10;
+                                v_FontWidth += 10;
 
                                 v_PrintText = v_PrintText.Replace(v_Match.Value, "");
 
                                 break;
 
                             case "<f3>":
-                                v_FontSizeLevelOne += 15;
-                                v_FontSizeLevelTwo += 15;
+                                v_FontHeight += 15;
+                                v_FontWidth += 15;
 
                                 v_PrintText = v_PrintText.Replace(v_Match.Value, "");
 
                                 break;
 
                             case "<f4>":
-                                v_FontSizeLevelOne += 20;
-                                v_FontSizeLevelTwo += 20;
+                                v_FontHeight += 20;
+                                v_FontWidth += 20;
 
                                 v_PrintText = v_PrintText.Replace(v_Match.Value, "");
 
                                 break;
 
                             case "<f5>":
-                                v_FontSizeLevelOne += 25;
-                                v_FontSizeLevelTwo += 25;
+                                v_FontHeight += 25;
+                                v_FontWidth += 25;
 
                                 v_PrintText = v_PrintText.Replace(v_Match.Value, "");
 
                                 break;
 
                             case "<f6>":
-                                v_FontSizeLevelOne += 30;
-                                v_FontSizeLevelTwo += 30;
+                                v_FontHeight += 30;
+                                v_FontWidth += 30;
 
                                 v_PrintText = v_PrintText.Replace(v_Match.Value, "");
 
@@ -862,8 +862,8 @@ namespace UsingDLL32CA
                                 break;
 
                             case "<b>":
-                                v_FontHeight = 700;
-                                v_FontWeight = 0;
+                                v_FontWeight = 700;
+                                v_FontItalic = 0;
 
                                 v_PrintText = v_PrintText.Replace(v_Match.Value, "");
 
@@ -875,8 +875,8 @@ namespace UsingDLL32CA
                                 break;
 
                             default:
-                                v_FontSizeLevelOne = p_ModelBarCodeConfig.FontSize;
-                                v_FontSizeLevelTwo = p_ModelBarCodeConfig.FontSize;
+                                v_FontHeight = p_ModelBarCodeConfig.FontSize;
+                                v_FontWidth = p_ModelBarCodeConfig.FontSize;
 
                                 break;
                         }
@@ -887,24 +887,24 @@ namespace UsingDLL32CA
                     switch (p_ModelBarCodeConfig.RotationAngle)
                     {
                         case "0":
-                            B_Prn_Text_TrueType_W(v_X, v_Y, v_FontSizeLevelOne, v_FontSizeLevelTwo, "黑体", 1, v_FontHeight, v_FontWeight, v_FontBLine, 0,
+                            B_Prn_Text_TrueType_W(v_X, v_Y, v_FontHeight, v_FontWidth, "黑体", 1, v_FontWeight, v_FontItalic, v_FontBLine, 0,
                                                   p_Index + "_AB" + v_Y, v_PrintText);
 
-                            v_Y = v_Y + v_FontSizeLevelOne + v_RowMargin;
+                            v_Y = v_Y + v_FontHeight + v_RowMargin;
 
                             break;
                         case "90":
-                            B_Prn_Text_TrueType_W(v_XBarCode, v_Y, v_FontSizeLevelOne, v_FontSizeLevelTwo, "黑体", 2, v_FontHeight, v_FontWeight, v_FontBLine, 0,
+                            B_Prn_Text_TrueType_W(v_XBarCode, v_Y, v_FontHeight, v_FontWidth, "黑体", 2, v_FontWeight, v_FontItalic, v_FontBLine, 0,
                                                   p_Index + "_AB" + v_XBarCode, v_PrintText);
 
-                            v_XBarCode = v_XBarCode - v_FontSizeLevelOne - v_RowMargin;
+                            v_XBarCode = v_XBarCode - v_FontHeight - v_RowMargin;
 
                             break;
                         case "180":
-                            B_Prn_Text_TrueType_W(v_X, v_Y, v_FontSizeLevelOne, v_FontSizeLevelTwo, "黑体", 3, v_FontHeight, v_FontWeight, v_FontBLine, 0,
+                            B_Prn_Text_TrueType_W(v_X, v_Y, v_FontHeight, v_FontWidth, "黑体", 3, v_FontWeight, v_FontItalic, v_FontBLine, 0,
                                                   p_Index + "_AB" + v_Y, v_PrintText);
 
-                            v_Y = v_Y - v_FontSizeLevelOne - v_RowMargin;
+                            v_Y = v_Y - v_FontHeight - v_RowMargin;
 
                             break;
                     }
