@@ -201,8 +201,8 @@ namespace UsingDLL32CA
             icdev = rf_init(0, 9600); if (icdev < 0) { _Msg = "没有找到读卡器！"; ConsoleWriteLine(_Result, _ICCard, _Msg, _Content0); return; }
 
             rf_load_key_hex(icdev, 1, 1, System.Text.Encoding.UTF8.GetBytes(p_PWD));
-            Byte[] _byte = new Byte[5];
-            rf_card(icdev, 1, _byte);
+            Byte[] _snr = new Byte[5];
+            rf_card(icdev, 1, _snr);
             int i = rf_authentication(icdev, 1, 1);
             switch (i)
             {
@@ -250,8 +250,8 @@ namespace UsingDLL32CA
             icdev = rf_init(0, 9600); if (icdev < 0) { _Msg = "没有找到读卡器！"; ConsoleWriteLine(_Result, _ICCard, _Msg, ""); return; }
 
             rf_load_key_hex(icdev, 1, 1, System.Text.Encoding.UTF8.GetBytes(p_PWD));
-            Byte[] _byte = new Byte[5];
-            rf_card(icdev, 1, _byte);
+            Byte[] _snr = new Byte[5];
+            rf_card(icdev, 1, _snr);
             int i = rf_authentication(icdev, 1, 1);
             switch (i)
             {
@@ -288,14 +288,14 @@ namespace UsingDLL32CA
         /// <param name="p_Port">端口,如果为USB，一上来就认为是USB</param>
         private static bool OpenReadIC_MW(string p_PWD, string p_Port, ref int icdev, ref string p_Msg)
         {
-            int _Result = 0;
+            int _Step = 0;
             try
             {
             icdev = 0;
 
             if (p_Port != "USB")
             {
-                _Result = 1;
+                _Step = 1;
                 icdev = ic_init(0, 9600);  //port COM1  baud9600
                 if (icdev <= 0)
                 {
@@ -304,7 +304,7 @@ namespace UsingDLL32CA
             }
             else
             {
-                _Result = 2;
+                _Step = 2;
 
                 try
                 {
@@ -320,11 +320,11 @@ namespace UsingDLL32CA
             byte[] pascpass = new byte[4];
             if (string.IsNullOrEmpty(p_PWD))
                 p_PWD = "ffffff";
-            _Result = 4;
-            var g = System.Text.Encoding.Default.GetBytes(p_PWD);
-            int iLenght = g.Length;
-            asc_hex(g, pascpass, iLenght);
-            _Result = 5;
+            _Step = 4;
+            var ascpass = System.Text.Encoding.Default.GetBytes(p_PWD);
+            int iLenght = ascpass.Length;
+            asc_hex(ascpass, pascpass, iLenght);
+            _Step = 5;
 
             result = csc_4442(icdev, 3, pascpass);//密码认证 不正确，不能读写，和VB一样，这个命令是必须的
             if (result != 0)
@@ -334,7 +334,7 @@ namespace UsingDLL32CA
             }
             if (icdev > 0)
             {
-                _Result = 3;
+                _Step = 3;
                 byte[] pcardid = new byte[20];
                 result = srd_ver(icdev, 18, pcardid);//读取4442卡ID号如果出错则是找不到卡，可以用于判断 
                 if (result == 0)
@@ -349,9 +349,9 @@ namespace UsingDLL32CA
                 }
                 return true;
             }
-            catch (Exception f)
+            catch (Exception ex)
             {
-                p_Msg = f.Message+"~~~"+_Result;
+                p_Msg = ex.Message+"~~~"+_Step;
                 return false;
             }
         }
@@ -380,7 +380,7 @@ namespace UsingDLL32CA
             else
             {
                 _Result = true;
-                var aa = System.Text.Encoding.UTF8.GetString(pbuf); _ICCard = aa.Substring(0, aa.IndexOf("\0"));
+                var _Text = System.Text.Encoding.UTF8.GetString(pbuf); _ICCard = _Text.Substring(0, _Text.IndexOf("\0"));
             }
             ic_exit(icdev);
 
@@ -400,9 +400,9 @@ namespace UsingDLL32CA
             }
             short result;
             byte[] content = System.Text.Encoding.Default.GetBytes(p_Content);
-            byte[] pk = new byte[223];
-            Array.Copy(content, pk, Math.Min(content.Length, pk.Length));
-            result = swr_4442(icdev, 32, 223, pk);
+            byte[] pbuf = new byte[223];
+            Array.Copy(content, pbuf, Math.Min(content.Length, pbuf.Length));
+            result = swr_4442(icdev, 32, 223, pbuf);
             if (result != 0)
             {
                 _Msg = "写数据错误！";
