@@ -89,7 +89,6 @@ namespace UsingDLL32CA
         public static void GetPhoneNumber()
         {
             string m_cnum = string.Empty;
-            int[] m_dev_list = new int[8];
 
             try
             {
