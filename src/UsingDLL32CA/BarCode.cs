@@ -649,23 +649,23 @@ namespace UsingDLL32CA
 
             if (nCount > 1)
             {
-                byte[] arrByteSerialNo;
                 byte[] arrByteDeviceName;
+                byte[] arrByteDevicePath;
                 int nlen1 = 128;   // caution the array value
                 int nlen2 = 128;   // caution the array value
-                arrByteSerialNo = new byte[nlen1];
-                arrByteDeviceName = new byte[nlen2];
+                arrByteDeviceName = new byte[nlen1];
+                arrByteDevicePath = new byte[nlen2];
 
                 arrBuf = new byte[nCount];
                 B_EnumUSB(arrBuf);
-                B_GetUSBDeviceInfo(1, arrByteSerialNo, out nlen1, arrByteDeviceName, out nlen2);
+                B_GetUSBDeviceInfo(1, arrByteDeviceName, out nlen1, arrByteDevicePath, out nlen2);
                 // Create port
 
 
                 nPort = 1;
                 B_Set_CommTimeout(0, -1);
                 if (nPort == 1) // USB
-                    ret = B_CreatePrn(12, v_Encoding.GetString(arrByteDeviceName, 0, nlen2));
+                    ret = B_CreatePrn(12, v_Encoding.GetString(arrByteDevicePath, 0, nlen2));
                 else
                     ret = B_CreateUSBPort(1);
             }
